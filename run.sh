@@ -1,0 +1,17 @@
+#!/bin/sh
+# Builds the program and starts it with the stand-ins from stubs/: two socat pty pairs for the
+# width and height inputs (the program's ends /tmp/dro-width and /tmp/dro-height, the device ends
+# /tmp/dro-width-dev and /tmp/dro-height-dev) and the modem-line library that lets Mono open them.
+set -e
+cd "$(dirname "$0")"
+dotnet build src -c Release -o build -v q -nologo
+gcc -shared -fPIC -o build/ptyioctl.so stubs/ptyioctl.c -ldl
+
+for Axis in width height; do
+    socat pty,raw,echo=0,link=/tmp/dro-$Axis pty,raw,echo=0,link=/tmp/dro-$Axis-dev &
+    Stubs="$Stubs $!"
+done
+trap 'kill $Stubs 2>/dev/null' EXIT
+sleep 1
+
+LD_PRELOAD="$PWD/build/ptyioctl.so" mono build/DualInputVirtualDRO.exe
