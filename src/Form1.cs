@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Data;
 using System.Drawing;
+using System.IO;
 using System.IO.Ports;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -7,8 +10,9 @@ using Microsoft.Win32;
 namespace Dual_Input_Virtual_DRO
 {
     /// <summary>
-    /// Main window: the width and height readouts with their input ports and axis settings.
-    /// Units, precision and the input port names are kept in the current user's registry.
+    /// Main window: the width and height readouts with their input ports and axis settings, and the
+    /// parts list. Units, precision and the input port names are kept in the current user's
+    /// registry.
     /// </summary>
     public class Form1 : Form
     {
@@ -37,6 +41,13 @@ namespace Dual_Input_Virtual_DRO
 
         VirtualAxis WidthAxis;
         VirtualAxis HeightAxis;
+        QCPartDatabase PartDatabase;
+
+        /// <summary>
+        /// Entry i of each list belongs to row i of the parts table and to item i of PartList.
+        /// </summary>
+        ArrayList PartNames = new ArrayList();
+        ArrayList PictureNames = new ArrayList();
 
         SerialPort WidthPort;
         SerialPort HeightPort;
@@ -86,6 +97,31 @@ namespace Dual_Input_Virtual_DRO
         private TextBox HeightEncoderDirField;
         private Button HeightApplyBut;
         private Button HeightZeroBut;
+        private GroupBox PartsGroup;
+        private ListBox PartList;
+        private Label label11;
+        private Label label12;
+        private Label label13;
+        private Label label14;
+        private Label label15;
+        private Label label16;
+        private Label label17;
+        private Label label18;
+        private Label label19;
+        private TextBox PartIDField;
+        private TextBox PartDescField;
+        private TextBox NominalXField;
+        private TextBox NominalYField;
+        private TextBox UpperLimitXField;
+        private TextBox UpperLimitYField;
+        private TextBox LowerLimitXField;
+        private TextBox LowerLimitYField;
+        private TextBox PictureNameField;
+        private TextBox PDFFileNameField;
+        private PictureBox PartPicture;
+        private Button NewPartBut;
+        private Button SavePartBut;
+        private Button DeletePartBut;
 
         private void InitializeComponent()
         {
@@ -124,8 +160,35 @@ namespace Dual_Input_Virtual_DRO
             this.HeightEncoderDirField = new System.Windows.Forms.TextBox();
             this.HeightApplyBut = new System.Windows.Forms.Button();
             this.HeightZeroBut = new System.Windows.Forms.Button();
+            this.PartsGroup = new System.Windows.Forms.GroupBox();
+            this.PartList = new System.Windows.Forms.ListBox();
+            this.label11 = new System.Windows.Forms.Label();
+            this.label12 = new System.Windows.Forms.Label();
+            this.label13 = new System.Windows.Forms.Label();
+            this.label14 = new System.Windows.Forms.Label();
+            this.label15 = new System.Windows.Forms.Label();
+            this.label16 = new System.Windows.Forms.Label();
+            this.label17 = new System.Windows.Forms.Label();
+            this.label18 = new System.Windows.Forms.Label();
+            this.label19 = new System.Windows.Forms.Label();
+            this.PartIDField = new System.Windows.Forms.TextBox();
+            this.PartDescField = new System.Windows.Forms.TextBox();
+            this.NominalXField = new System.Windows.Forms.TextBox();
+            this.NominalYField = new System.Windows.Forms.TextBox();
+            this.UpperLimitXField = new System.Windows.Forms.TextBox();
+            this.UpperLimitYField = new System.Windows.Forms.TextBox();
+            this.LowerLimitXField = new System.Windows.Forms.TextBox();
+            this.LowerLimitYField = new System.Windows.Forms.TextBox();
+            this.PictureNameField = new System.Windows.Forms.TextBox();
+            this.PDFFileNameField = new System.Windows.Forms.TextBox();
+            this.PartPicture = new System.Windows.Forms.PictureBox();
+            this.NewPartBut = new System.Windows.Forms.Button();
+            this.SavePartBut = new System.Windows.Forms.Button();
+            this.DeletePartBut = new System.Windows.Forms.Button();
             this.WidthGroup.SuspendLayout();
             this.HeightGroup.SuspendLayout();
+            this.PartsGroup.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.PartPicture)).BeginInit();
             this.SuspendLayout();
             // 
             // PollTimer
@@ -455,11 +518,243 @@ namespace Dual_Input_Virtual_DRO
             this.HeightZeroBut.UseVisualStyleBackColor = true;
             this.HeightZeroBut.Click += new System.EventHandler(this.HeightZeroBut_Click);
             // 
+            // PartsGroup
+            // 
+            this.PartsGroup.Controls.Add(this.PartList);
+            this.PartsGroup.Controls.Add(this.label11);
+            this.PartsGroup.Controls.Add(this.label12);
+            this.PartsGroup.Controls.Add(this.label13);
+            this.PartsGroup.Controls.Add(this.label14);
+            this.PartsGroup.Controls.Add(this.label15);
+            this.PartsGroup.Controls.Add(this.label16);
+            this.PartsGroup.Controls.Add(this.label17);
+            this.PartsGroup.Controls.Add(this.label18);
+            this.PartsGroup.Controls.Add(this.label19);
+            this.PartsGroup.Controls.Add(this.PartIDField);
+            this.PartsGroup.Controls.Add(this.PartDescField);
+            this.PartsGroup.Controls.Add(this.NominalXField);
+            this.PartsGroup.Controls.Add(this.NominalYField);
+            this.PartsGroup.Controls.Add(this.UpperLimitXField);
+            this.PartsGroup.Controls.Add(this.UpperLimitYField);
+            this.PartsGroup.Controls.Add(this.LowerLimitXField);
+            this.PartsGroup.Controls.Add(this.LowerLimitYField);
+            this.PartsGroup.Controls.Add(this.PictureNameField);
+            this.PartsGroup.Controls.Add(this.PDFFileNameField);
+            this.PartsGroup.Controls.Add(this.PartPicture);
+            this.PartsGroup.Controls.Add(this.NewPartBut);
+            this.PartsGroup.Controls.Add(this.SavePartBut);
+            this.PartsGroup.Controls.Add(this.DeletePartBut);
+            this.PartsGroup.Location = new System.Drawing.Point(12, 260);
+            this.PartsGroup.Name = "PartsGroup";
+            this.PartsGroup.Size = new System.Drawing.Size(620, 290);
+            this.PartsGroup.TabIndex = 7;
+            this.PartsGroup.TabStop = false;
+            this.PartsGroup.Text = "Parts";
+            // 
+            // PartList
+            // 
+            this.PartList.Location = new System.Drawing.Point(10, 20);
+            this.PartList.Name = "PartList";
+            this.PartList.Size = new System.Drawing.Size(150, 264);
+            this.PartList.TabIndex = 0;
+            this.PartList.SelectedIndexChanged += new System.EventHandler(this.PartList_SelectedIndexChanged);
+            // 
+            // label11
+            // 
+            this.label11.AutoSize = true;
+            this.label11.Location = new System.Drawing.Point(175, 23);
+            this.label11.Name = "label11";
+            this.label11.Size = new System.Drawing.Size(42, 13);
+            this.label11.TabIndex = 1;
+            this.label11.Text = "Part ID";
+            // 
+            // label12
+            // 
+            this.label12.AutoSize = true;
+            this.label12.Location = new System.Drawing.Point(175, 51);
+            this.label12.Name = "label12";
+            this.label12.Size = new System.Drawing.Size(66, 13);
+            this.label12.TabIndex = 2;
+            this.label12.Text = "Description";
+            // 
+            // label13
+            // 
+            this.label13.AutoSize = true;
+            this.label13.Location = new System.Drawing.Point(260, 80);
+            this.label13.Name = "label13";
+            this.label13.Size = new System.Drawing.Size(6, 13);
+            this.label13.TabIndex = 3;
+            this.label13.Text = "X";
+            // 
+            // label14
+            // 
+            this.label14.AutoSize = true;
+            this.label14.Location = new System.Drawing.Point(340, 80);
+            this.label14.Name = "label14";
+            this.label14.Size = new System.Drawing.Size(6, 13);
+            this.label14.TabIndex = 4;
+            this.label14.Text = "Y";
+            // 
+            // label15
+            // 
+            this.label15.AutoSize = true;
+            this.label15.Location = new System.Drawing.Point(175, 99);
+            this.label15.Name = "label15";
+            this.label15.Size = new System.Drawing.Size(42, 13);
+            this.label15.TabIndex = 5;
+            this.label15.Text = "Nominal";
+            // 
+            // label16
+            // 
+            this.label16.AutoSize = true;
+            this.label16.Location = new System.Drawing.Point(175, 127);
+            this.label16.Name = "label16";
+            this.label16.Size = new System.Drawing.Size(66, 13);
+            this.label16.TabIndex = 6;
+            this.label16.Text = "Upper Limit";
+            // 
+            // label17
+            // 
+            this.label17.AutoSize = true;
+            this.label17.Location = new System.Drawing.Point(175, 155);
+            this.label17.Name = "label17";
+            this.label17.Size = new System.Drawing.Size(66, 13);
+            this.label17.TabIndex = 7;
+            this.label17.Text = "Lower Limit";
+            // 
+            // label18
+            // 
+            this.label18.AutoSize = true;
+            this.label18.Location = new System.Drawing.Point(175, 187);
+            this.label18.Name = "label18";
+            this.label18.Size = new System.Drawing.Size(42, 13);
+            this.label18.TabIndex = 8;
+            this.label18.Text = "Picture";
+            // 
+            // label19
+            // 
+            this.label19.AutoSize = true;
+            this.label19.Location = new System.Drawing.Point(175, 215);
+            this.label19.Name = "label19";
+            this.label19.Size = new System.Drawing.Size(48, 13);
+            this.label19.TabIndex = 9;
+            this.label19.Text = "PDF File";
+            // 
+            // PartIDField
+            // 
+            this.PartIDField.Location = new System.Drawing.Point(260, 20);
+            this.PartIDField.Name = "PartIDField";
+            this.PartIDField.Size = new System.Drawing.Size(150, 20);
+            this.PartIDField.TabIndex = 10;
+            // 
+            // PartDescField
+            // 
+            this.PartDescField.Location = new System.Drawing.Point(260, 48);
+            this.PartDescField.Name = "PartDescField";
+            this.PartDescField.Size = new System.Drawing.Size(150, 20);
+            this.PartDescField.TabIndex = 11;
+            // 
+            // NominalXField
+            // 
+            this.NominalXField.Location = new System.Drawing.Point(260, 96);
+            this.NominalXField.Name = "NominalXField";
+            this.NominalXField.Size = new System.Drawing.Size(70, 20);
+            this.NominalXField.TabIndex = 12;
+            // 
+            // NominalYField
+            // 
+            this.NominalYField.Location = new System.Drawing.Point(340, 96);
+            this.NominalYField.Name = "NominalYField";
+            this.NominalYField.Size = new System.Drawing.Size(70, 20);
+            this.NominalYField.TabIndex = 13;
+            // 
+            // UpperLimitXField
+            // 
+            this.UpperLimitXField.Location = new System.Drawing.Point(260, 124);
+            this.UpperLimitXField.Name = "UpperLimitXField";
+            this.UpperLimitXField.Size = new System.Drawing.Size(70, 20);
+            this.UpperLimitXField.TabIndex = 14;
+            // 
+            // UpperLimitYField
+            // 
+            this.UpperLimitYField.Location = new System.Drawing.Point(340, 124);
+            this.UpperLimitYField.Name = "UpperLimitYField";
+            this.UpperLimitYField.Size = new System.Drawing.Size(70, 20);
+            this.UpperLimitYField.TabIndex = 15;
+            // 
+            // LowerLimitXField
+            // 
+            this.LowerLimitXField.Location = new System.Drawing.Point(260, 152);
+            this.LowerLimitXField.Name = "LowerLimitXField";
+            this.LowerLimitXField.Size = new System.Drawing.Size(70, 20);
+            this.LowerLimitXField.TabIndex = 16;
+            // 
+            // LowerLimitYField
+            // 
+            this.LowerLimitYField.Location = new System.Drawing.Point(340, 152);
+            this.LowerLimitYField.Name = "LowerLimitYField";
+            this.LowerLimitYField.Size = new System.Drawing.Size(70, 20);
+            this.LowerLimitYField.TabIndex = 17;
+            // 
+            // PictureNameField
+            // 
+            this.PictureNameField.Location = new System.Drawing.Point(260, 184);
+            this.PictureNameField.Name = "PictureNameField";
+            this.PictureNameField.Size = new System.Drawing.Size(150, 20);
+            this.PictureNameField.TabIndex = 18;
+            // 
+            // PDFFileNameField
+            // 
+            this.PDFFileNameField.Location = new System.Drawing.Point(260, 212);
+            this.PDFFileNameField.Name = "PDFFileNameField";
+            this.PDFFileNameField.Size = new System.Drawing.Size(150, 20);
+            this.PDFFileNameField.TabIndex = 19;
+            // 
+            // PartPicture
+            // 
+            this.PartPicture.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.PartPicture.Location = new System.Drawing.Point(420, 20);
+            this.PartPicture.Name = "PartPicture";
+            this.PartPicture.Size = new System.Drawing.Size(190, 260);
+            this.PartPicture.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
+            this.PartPicture.TabIndex = 20;
+            this.PartPicture.TabStop = false;
+            // 
+            // NewPartBut
+            // 
+            this.NewPartBut.Location = new System.Drawing.Point(175, 250);
+            this.NewPartBut.Name = "NewPartBut";
+            this.NewPartBut.Size = new System.Drawing.Size(75, 25);
+            this.NewPartBut.TabIndex = 21;
+            this.NewPartBut.Text = "New";
+            this.NewPartBut.UseVisualStyleBackColor = true;
+            this.NewPartBut.Click += new System.EventHandler(this.NewPartBut_Click);
+            // 
+            // SavePartBut
+            // 
+            this.SavePartBut.Location = new System.Drawing.Point(255, 250);
+            this.SavePartBut.Name = "SavePartBut";
+            this.SavePartBut.Size = new System.Drawing.Size(75, 25);
+            this.SavePartBut.TabIndex = 22;
+            this.SavePartBut.Text = "Save";
+            this.SavePartBut.UseVisualStyleBackColor = true;
+            this.SavePartBut.Click += new System.EventHandler(this.SavePartBut_Click);
+            // 
+            // DeletePartBut
+            // 
+            this.DeletePartBut.Location = new System.Drawing.Point(335, 250);
+            this.DeletePartBut.Name = "DeletePartBut";
+            this.DeletePartBut.Size = new System.Drawing.Size(75, 25);
+            this.DeletePartBut.TabIndex = 23;
+            this.DeletePartBut.Text = "Delete";
+            this.DeletePartBut.UseVisualStyleBackColor = true;
+            this.DeletePartBut.Click += new System.EventHandler(this.DeletePartBut_Click);
+            // 
             // Form1
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(976, 262);
+            this.ClientSize = new System.Drawing.Size(976, 562);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.UnitsBox);
             this.Controls.Add(this.label2);
@@ -467,6 +762,7 @@ namespace Dual_Input_Virtual_DRO
             this.Controls.Add(this.RawCheckbox);
             this.Controls.Add(this.WidthGroup);
             this.Controls.Add(this.HeightGroup);
+            this.Controls.Add(this.PartsGroup);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
             this.Name = "Form1";
@@ -476,6 +772,9 @@ namespace Dual_Input_Virtual_DRO
             this.WidthGroup.PerformLayout();
             this.HeightGroup.ResumeLayout(false);
             this.HeightGroup.PerformLayout();
+            this.PartsGroup.ResumeLayout(false);
+            this.PartsGroup.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.PartPicture)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -488,6 +787,7 @@ namespace Dual_Input_Virtual_DRO
             // The width axis is made first so that it is "Axis 0" and height "Axis 1".
             WidthAxis = new VirtualAxis(BaseKey);
             HeightAxis = new VirtualAxis(BaseKey);
+            PartDatabase = new QCPartDatabase("");
 
             regKey = Registry.CurrentUser.CreateSubKey(BaseKey);
 
@@ -532,6 +832,7 @@ namespace Dual_Input_Virtual_DRO
 
             UnitsBox.SelectedItem = Units;
             PrecisionBox.SelectedItem = Precision.ToString();
+            LoadPartList();
             ShowAxisSettings();
 
             if (WidthPortName != "")
@@ -624,6 +925,136 @@ namespace Dual_Input_Virtual_DRO
             HeightEncoderDirField.Text = HeightAxis.GetEncoderDirStr();
 
             ShowPositions();
+            ShowPart();
+        }
+
+        /// <summary>
+        /// Fills the list from the parts table and selects none.
+        /// </summary>
+        private void LoadPartList()
+        {
+            PartNames.Clear();
+            PictureNames.Clear();
+            PartDatabase.CreatePartIDList(ref PartNames, ref PictureNames, false, "");
+            PartList.Items.Clear();
+            PartList.Items.AddRange(PartNames.ToArray());
+            ShowPart();
+        }
+
+        /// <summary>
+        /// Shows the selected part's values, sizes in the display units, or clears the fields when
+        /// no part is selected.
+        /// </summary>
+        private void ShowPart()
+        {
+            DataRow Row;
+            PartDatabase.GetRowData(PartList.SelectedIndex, out Row);
+
+            if (PartPicture.Image != null)
+            {
+                PartPicture.Image.Dispose();
+                PartPicture.Image = null;
+            }
+
+            if (Row == null)
+            {
+                foreach (TextBox Field in new TextBox[] { PartIDField, PartDescField, NominalXField, NominalYField, UpperLimitXField,
+                                                          UpperLimitYField, LowerLimitXField, LowerLimitYField, PictureNameField, PDFFileNameField })
+                {
+                    Field.Text = "";
+                }
+                return;
+            }
+
+            PartIDField.Text = Row["PartID"].ToString();
+            PartDescField.Text = Row["PartDesc"].ToString();
+            NominalXField.Text = ConvertMeasurement.ConvertMeasurementValue(Row["NominalX"].ToString(), Units, Precision);
+            NominalYField.Text = ConvertMeasurement.ConvertMeasurementValue(Row["NominalY"].ToString(), Units, Precision);
+            UpperLimitXField.Text = ConvertMeasurement.ConvertMeasurementValue(Row["UpperLimitX"].ToString(), Units, Precision);
+            UpperLimitYField.Text = ConvertMeasurement.ConvertMeasurementValue(Row["UpperLimitY"].ToString(), Units, Precision);
+            LowerLimitXField.Text = ConvertMeasurement.ConvertMeasurementValue(Row["LowerLimitX"].ToString(), Units, Precision);
+            LowerLimitYField.Text = ConvertMeasurement.ConvertMeasurementValue(Row["LowerLimitY"].ToString(), Units, Precision);
+            PictureNameField.Text = Row["PictureName"].ToString();
+            PDFFileNameField.Text = Row["PDFFileName"].ToString();
+
+            string Picture = (string)PictureNames[PartList.SelectedIndex];
+            if (File.Exists(Picture))
+            {
+                PartPicture.Image = Image.FromFile(Picture);
+            }
+        }
+
+        private void PartList_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            ShowPart();
+        }
+
+        private void NewPartBut_Click(object sender, EventArgs e)
+        {
+            PartList.SelectedIndex = -1;
+            ShowPart();
+        }
+
+        /// <summary>
+        /// Adds the part in the fields when none is selected, otherwise writes them over the
+        /// selected part. Sizes are entered in the display units and stored in millimetres.
+        /// </summary>
+        private void SavePartBut_Click(object sender, EventArgs e)
+        {
+            DataRow NewRow;
+            PartDatabase.GetNewRow(out NewRow);
+            try
+            {
+                NewRow["PartID"] = PartIDField.Text;
+                NewRow["PartDesc"] = PartDescField.Text;
+                NewRow["NominalX"] = ConvertMeasurement.ConvertStingMeasurementToMillimeters(NominalXField.Text, Units);
+                NewRow["NominalY"] = ConvertMeasurement.ConvertStingMeasurementToMillimeters(NominalYField.Text, Units);
+                NewRow["UpperLimitX"] = ConvertMeasurement.ConvertStingMeasurementToMillimeters(UpperLimitXField.Text, Units);
+                NewRow["UpperLimitY"] = ConvertMeasurement.ConvertStingMeasurementToMillimeters(UpperLimitYField.Text, Units);
+                NewRow["LowerLimitX"] = ConvertMeasurement.ConvertStingMeasurementToMillimeters(LowerLimitXField.Text, Units);
+                NewRow["LowerLimitY"] = ConvertMeasurement.ConvertStingMeasurementToMillimeters(LowerLimitYField.Text, Units);
+                NewRow["PictureName"] = PictureNameField.Text;
+                NewRow["PDFFileName"] = PDFFileNameField.Text;
+            }
+            catch (FormatException ex)
+            {
+                MessageBox.Show(ex.Message, "Floating Point Failure");
+                return;
+            }
+
+            DataRow Row;
+            PartDatabase.GetRowData(PartList.SelectedIndex, out Row);
+            string OrigPartID = (Row == null) ? null : Row["PartID"].ToString();
+
+            // An edit that keeps its Part ID matches itself, so only a new or changed ID is checked.
+            if ((PartIDField.Text != OrigPartID) && PartDatabase.IsDuplicatePartName(ref NewRow))
+            {
+                MessageBox.Show(String.Format("Part ID {0} is already in the database.", PartIDField.Text), "Duplicate Part ID",
+                                                                MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+
+            if (Row == null)
+            {
+                PartDatabase.InsertPartIntoDatabase(ref NewRow, "");
+            }
+            else
+            {
+                Row.ItemArray = NewRow.ItemArray;
+                PartDatabase.UpdatePartInDatabase(ref Row, OrigPartID, "");
+            }
+
+            LoadPartList();
+            PartList.SelectedItem = NewRow["PartID"].ToString();
+        }
+
+        private void DeletePartBut_Click(object sender, EventArgs e)
+        {
+            if (PartList.SelectedIndex >= 0)
+            {
+                PartDatabase.DeletePartFromDatabase(PartList.SelectedIndex, "");
+                LoadPartList();
+            }
         }
 
         private void ApplyAxisSettings(VirtualAxis Axis, TextBox DatumPresetField, TextBox ScaleFactorField, TextBox EncoderDirField)

@@ -8,7 +8,7 @@ namespace DualInputVirtualDRO.Tests
     {
         public VirtualAxisTests()
         {
-            TestProgram.ClearSettings();
+            TestProgram.ClearSavedData();
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace DualInputVirtualDRO.Tests
 
         public ReadoutTests()
         {
-            ClearSettings();
+            ClearSavedData();
         }
 
         public void Dispose()

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Dual_Input_Virtual_DRO;
 using Microsoft.Win32;
+using Mono.Data.Sqlite;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -17,9 +18,30 @@ namespace DualInputVirtualDRO.Tests
     /// </summary>
     static class TestProgram
     {
-        public static void ClearSettings()
+        /// <summary>
+        /// Clears the saved settings and makes an empty parts database from src/Parts.sql in the
+        /// working directory, where the program looks for it.
+        /// </summary>
+        public static void ClearSavedData()
         {
             Registry.CurrentUser.DeleteSubKeyTree(Form1.BaseKey, false);
+            File.Delete(DatabaseFile);
+            SqliteConnection.CreateFile(DatabaseFile);
+            Stored(File.ReadAllText("Parts.sql"));
+        }
+
+        public const string DatabaseFile = "2D Parts.mdb";
+
+        /// <summary>
+        /// Runs SQL on the database file and returns the first value it gives.
+        /// </summary>
+        public static object Stored(string Sql)
+        {
+            using (SqliteConnection Connection = new SqliteConnection("Data Source=" + DatabaseFile))
+            {
+                Connection.Open();
+                return new SqliteCommand(Sql, Connection).ExecuteScalar();
+            }
         }
 
         /// <summary>

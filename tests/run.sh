@@ -6,4 +6,4 @@ cd "$(dirname "$0")/.."
 dotnet build tests -v q -nologo
 mkdir -p build
 gcc -shared -fPIC -o build/ptyioctl.so stubs/ptyioctl.c -ldl
-HOME=$(mktemp -d) LD_PRELOAD="$PWD/build/ptyioctl.so" dotnet test tests --no-build
+HOME=$(mktemp -d) LD_PRELOAD="$PWD/build/ptyioctl.so" timeout 900 dotnet test tests --no-build
