@@ -10,8 +10,8 @@ using Microsoft.Win32;
 namespace Dual_Input_Virtual_DRO
 {
     /// <summary>
-    /// Main window: the width and height readouts with their input ports and axis settings, and the
-    /// parts list. Units, precision and the input port names are kept in the current user's
+    /// Main window: the width and height readouts with their input ports and axis settings, the
+    /// parts list, and the label printer that Accept prints on. Units, precision and the input port names are kept in the current user's
     /// registry.
     /// </summary>
     public class Form1 : Form
@@ -41,6 +41,7 @@ namespace Dual_Input_Virtual_DRO
 
         VirtualAxis WidthAxis;
         VirtualAxis HeightAxis;
+        BarCodePrinter Printer;
         QCPartDatabase PartDatabase;
 
         /// <summary>
@@ -69,6 +70,8 @@ namespace Dual_Input_Virtual_DRO
         private ComboBox UnitsBox;
         private ComboBox PrecisionBox;
         private CheckBox RawCheckbox;
+        private Button PrinterSetupBut;
+        private Button AcceptBut;
         private GroupBox WidthGroup;
         private Label label3;
         private ComboBox WidthPortBox;
@@ -132,6 +135,8 @@ namespace Dual_Input_Virtual_DRO
             this.UnitsBox = new System.Windows.Forms.ComboBox();
             this.PrecisionBox = new System.Windows.Forms.ComboBox();
             this.RawCheckbox = new System.Windows.Forms.CheckBox();
+            this.PrinterSetupBut = new System.Windows.Forms.Button();
+            this.AcceptBut = new System.Windows.Forms.Button();
             this.WidthGroup = new System.Windows.Forms.GroupBox();
             this.label3 = new System.Windows.Forms.Label();
             this.WidthPortBox = new System.Windows.Forms.ComboBox();
@@ -249,6 +254,26 @@ namespace Dual_Input_Virtual_DRO
             this.RawCheckbox.TabIndex = 4;
             this.RawCheckbox.Text = "Raw";
             this.RawCheckbox.UseVisualStyleBackColor = true;
+            // 
+            // PrinterSetupBut
+            // 
+            this.PrinterSetupBut.Location = new System.Drawing.Point(758, 10);
+            this.PrinterSetupBut.Name = "PrinterSetupBut";
+            this.PrinterSetupBut.Size = new System.Drawing.Size(100, 25);
+            this.PrinterSetupBut.TabIndex = 8;
+            this.PrinterSetupBut.Text = "Printer Setup";
+            this.PrinterSetupBut.UseVisualStyleBackColor = true;
+            this.PrinterSetupBut.Click += new System.EventHandler(this.PrinterSetupBut_Click);
+            // 
+            // AcceptBut
+            // 
+            this.AcceptBut.Location = new System.Drawing.Point(864, 10);
+            this.AcceptBut.Name = "AcceptBut";
+            this.AcceptBut.Size = new System.Drawing.Size(100, 25);
+            this.AcceptBut.TabIndex = 9;
+            this.AcceptBut.Text = "Accept";
+            this.AcceptBut.UseVisualStyleBackColor = true;
+            this.AcceptBut.Click += new System.EventHandler(this.AcceptBut_Click);
             // 
             // WidthGroup
             // 
@@ -760,6 +785,8 @@ namespace Dual_Input_Virtual_DRO
             this.Controls.Add(this.label2);
             this.Controls.Add(this.PrecisionBox);
             this.Controls.Add(this.RawCheckbox);
+            this.Controls.Add(this.PrinterSetupBut);
+            this.Controls.Add(this.AcceptBut);
             this.Controls.Add(this.WidthGroup);
             this.Controls.Add(this.HeightGroup);
             this.Controls.Add(this.PartsGroup);
@@ -787,6 +814,7 @@ namespace Dual_Input_Virtual_DRO
             // The width axis is made first so that it is "Axis 0" and height "Axis 1".
             WidthAxis = new VirtualAxis(BaseKey);
             HeightAxis = new VirtualAxis(BaseKey);
+            Printer = new BarCodePrinter(BaseKey);
             PartDatabase = new QCPartDatabase("");
 
             regKey = Registry.CurrentUser.CreateSubKey(BaseKey);
@@ -842,6 +870,16 @@ namespace Dual_Input_Virtual_DRO
             if (HeightPortName != "")
             {
                 HeightPort = ConnectInputPort(HeightPort, HeightPortName, HeightPortRegistryName);
+            }
+
+            if (Printer.PrinterEnabled && (Printer.PortName != ""))
+            {
+                Exception LastException;
+                if (Printer.PortOpenStatus(true, out LastException) != 1)
+                {
+                    MessageBox.Show(String.Format("Unable to open port: {0}.  It may be in use.\n{1}", Printer.PortName, LastException.Message), "Error opening printer port",
+                                                                MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }
 
             PollTimer.Start();
@@ -1046,6 +1084,50 @@ namespace Dual_Input_Virtual_DRO
 
             LoadPartList();
             PartList.SelectedItem = NewRow["PartID"].ToString();
+        }
+
+        /// <summary>
+        /// 1 when the axis lies within the part's limits (inclusive, millimetres), 0 when outside,
+        /// and -1 when no part is selected.
+        /// </summary>
+        private static int LimitStatus(VirtualAxis Axis, DataRow Row, string LowerLimit, string UpperLimit)
+        {
+            if (Row == null)
+            {
+                return -1;
+            }
+
+            double Position = Axis.GetNativePosition();
+            if ((Position >= Convert.ToDouble(Row[LowerLimit])) && (Position <= Convert.ToDouble(Row[UpperLimit])))
+            {
+                return 1;
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Judges the measurement against the selected part and prints its label. Height is on
+        /// the label only once the height axis has a reading.
+        /// </summary>
+        private void AcceptBut_Click(object sender, EventArgs e)
+        {
+            DataRow Row;
+            PartDatabase.GetRowData(PartList.SelectedIndex, out Row);
+
+            int NumAxes = HeightAxis.IsPositionValid() ? 2 : 1;
+            Printer.PrintLabel(WidthAxis.GetPositionString(Units, Precision), LimitStatus(WidthAxis, Row, "LowerLimitX", "UpperLimitX"),
+                               HeightAxis.GetPositionString(Units, Precision), LimitStatus(HeightAxis, Row, "LowerLimitY", "UpperLimitY"),
+                               (Row == null) ? "" : Row["PartID"].ToString(),
+                               System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString(), Units, NumAxes);
+        }
+
+        private void PrinterSetupBut_Click(object sender, EventArgs e)
+        {
+            using (BarcodePrinterConfig Config = new BarcodePrinterConfig())
+            {
+                Config.LoadFormData(ref Printer);
+                Config.ShowDialog(this);
+            }
         }
 
         private void DeletePartBut_Click(object sender, EventArgs e)

@@ -12,24 +12,9 @@ namespace DualInputVirtualDRO.Tests
     /// </summary>
     public class PartsTests
     {
-        static readonly string[] PartFields = { "PartIDField", "PartDescField", "NominalXField", "NominalYField", "UpperLimitXField",
-                                                "UpperLimitYField", "LowerLimitXField", "LowerLimitYField", "PictureNameField", "PDFFileNameField" };
-
         public PartsTests()
         {
             ClearSavedData();
-        }
-
-        /// <summary>
-        /// Fills the part fields in order and presses Save.
-        /// </summary>
-        static void SavePart(Form1 Form, params string[] Values)
-        {
-            for (int i = 0; i < Values.Length; i++)
-            {
-                Type(Form, PartFields[i], Values[i]);
-            }
-            Click(Form, "SavePartBut");
         }
 
         static string[] ListedParts(Form1 Form)

@@ -11,8 +11,8 @@ namespace DualInputVirtualDRO.Tests
     /// </summary>
     public class ReadoutTests : IDisposable
     {
-        readonly DevicePort WidthDevice = new DevicePort(null);
-        readonly DevicePort HeightDevice = new DevicePort(null);
+        readonly DevicePort WidthDevice = new DevicePort(false);
+        readonly DevicePort HeightDevice = new DevicePort(false);
 
         public ReadoutTests()
         {

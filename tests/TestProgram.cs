@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -71,6 +72,21 @@ namespace DualInputVirtualDRO.Tests
             Find<Control>(Form, Name).Text = Text;
         }
 
+        static readonly string[] PartFields = { "PartIDField", "PartDescField", "NominalXField", "NominalYField", "UpperLimitXField",
+                                                "UpperLimitYField", "LowerLimitXField", "LowerLimitYField", "PictureNameField", "PDFFileNameField" };
+
+        /// <summary>
+        /// Fills the part fields in order and presses Save.
+        /// </summary>
+        public static void SavePart(Form1 Form, params string[] Values)
+        {
+            for (int i = 0; i < Values.Length; i++)
+            {
+                Type(Form, PartFields[i], Values[i]);
+            }
+            Click(Form, "SavePartBut");
+        }
+
         public static string Text(Form Form, string Name)
         {
             return Find<Control>(Form, Name).Text;
@@ -92,20 +108,20 @@ namespace DualInputVirtualDRO.Tests
     }
 
     /// <summary>
-    /// The serial device stand-in of the start command: a socat pty pair, the program's end at
-    /// Port and the device's end at Port + "-dev".
+    /// The serial device stand-ins of the start command, made with socat: for an input, a pty pair
+    /// with the program's end at Port and the device's end at Port + "-dev"; for the printer, a pty
+    /// at Port whose output is copied into the file Port + ".txt".
     /// </summary>
     sealed class DevicePort : IDisposable
     {
         readonly Process Socat;
-        public readonly string Port;
+        public readonly string Port = Path.Combine(Path.GetTempPath(), "dro-test-" + Guid.NewGuid().ToString("N"));
 
-        public DevicePort(string DeviceEnd)
+        public DevicePort(bool Printer)
         {
-            Port = Path.Combine(Path.GetTempPath(), "dro-test-" + Guid.NewGuid().ToString("N"));
-            Socat = Process.Start("socat", String.Format("pty,raw,echo=0,link={0} {1}", Port,
-                DeviceEnd ?? String.Format("pty,raw,echo=0,link={0}-dev", Port)));
-            TestProgram.PumpUntil(() => File.Exists(Port) && (DeviceEnd != null || File.Exists(Port + "-dev")));
+            Socat = Process.Start("socat", Printer ? String.Format("-u pty,raw,echo=0,link={0} OPEN:{0}.txt,creat", Port)
+                                                   : String.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={0}-dev", Port));
+            TestProgram.PumpUntil(() => File.Exists(Port) && (Printer || File.Exists(Port + "-dev")));
         }
 
         public void Send(string Text)
@@ -115,6 +131,16 @@ namespace DualInputVirtualDRO.Tests
                 byte[] Bytes = Encoding.ASCII.GetBytes(Text);
                 Device.Write(Bytes, 0, Bytes.Length);
             }
+        }
+
+        /// <summary>
+        /// The printer's commands, one a line, once the given number of labels has ended.
+        /// </summary>
+        public string[] Printed(int Labels)
+        {
+            Func<string> Text = () => File.Exists(Port + ".txt") ? File.ReadAllText(Port + ".txt") : "";
+            TestProgram.PumpUntil(() => Text().Split('\n').Count(Line => Line == "P1") >= Labels);
+            return Text().TrimEnd('\n').Split('\n');
         }
 
         public void Dispose()
