@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -11,7 +12,8 @@ namespace Dual_Input_Virtual_DRO
 {
     /// <summary>
     /// Main window: the width and height readouts with their input ports and axis settings, the
-    /// parts list, and the label printer that Accept prints on. Units, precision and the input port names are kept in the current user's
+    /// parts list, the label printer that Accept prints on, and a tolerance graph per axis that
+    /// counts the accepted measurements. Units, precision and the input port names are kept in the current user's
     /// registry.
     /// </summary>
     public class Form1 : Form
@@ -58,6 +60,15 @@ namespace Dual_Input_Virtual_DRO
         /// </summary>
         string WidthInput = "";
         string HeightInput = "";
+
+        /// <summary>
+        /// Each axis's five bands of deviation from the selected part's nominal, in millimetres,
+        /// lowest first, and how many accepted measurements fell in each.
+        /// </summary>
+        GraphRange[] WidthRanges = new GraphRange[5];
+        GraphRange[] HeightRanges = new GraphRange[5];
+        int[] WidthCounts = new int[5];
+        int[] HeightCounts = new int[5];
 
         string Units = "Inches";
         int Precision = 4;
@@ -125,6 +136,11 @@ namespace Dual_Input_Virtual_DRO
         private Button NewPartBut;
         private Button SavePartBut;
         private Button DeletePartBut;
+        private GroupBox GraphGroup;
+        private Label label20;
+        private Panel WidthGraph;
+        private Label label21;
+        private Panel HeightGraph;
 
         private void InitializeComponent()
         {
@@ -190,9 +206,15 @@ namespace Dual_Input_Virtual_DRO
             this.NewPartBut = new System.Windows.Forms.Button();
             this.SavePartBut = new System.Windows.Forms.Button();
             this.DeletePartBut = new System.Windows.Forms.Button();
+            this.GraphGroup = new System.Windows.Forms.GroupBox();
+            this.label20 = new System.Windows.Forms.Label();
+            this.WidthGraph = new System.Windows.Forms.Panel();
+            this.label21 = new System.Windows.Forms.Label();
+            this.HeightGraph = new System.Windows.Forms.Panel();
             this.WidthGroup.SuspendLayout();
             this.HeightGroup.SuspendLayout();
             this.PartsGroup.SuspendLayout();
+            this.GraphGroup.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.PartPicture)).BeginInit();
             this.SuspendLayout();
             // 
@@ -775,6 +797,53 @@ namespace Dual_Input_Virtual_DRO
             this.DeletePartBut.UseVisualStyleBackColor = true;
             this.DeletePartBut.Click += new System.EventHandler(this.DeletePartBut_Click);
             // 
+            // GraphGroup
+            // 
+            this.GraphGroup.Controls.Add(this.label20);
+            this.GraphGroup.Controls.Add(this.WidthGraph);
+            this.GraphGroup.Controls.Add(this.label21);
+            this.GraphGroup.Controls.Add(this.HeightGraph);
+            this.GraphGroup.Location = new System.Drawing.Point(644, 260);
+            this.GraphGroup.Name = "GraphGroup";
+            this.GraphGroup.Size = new System.Drawing.Size(320, 290);
+            this.GraphGroup.TabIndex = 10;
+            this.GraphGroup.TabStop = false;
+            this.GraphGroup.Text = "Tolerance";
+            // 
+            // label20
+            // 
+            this.label20.AutoSize = true;
+            this.label20.Location = new System.Drawing.Point(10, 18);
+            this.label20.Name = "label20";
+            this.label20.Size = new System.Drawing.Size(35, 13);
+            this.label20.TabIndex = 0;
+            this.label20.Text = "Width";
+            // 
+            // WidthGraph
+            // 
+            this.WidthGraph.Location = new System.Drawing.Point(10, 32);
+            this.WidthGraph.Name = "WidthGraph";
+            this.WidthGraph.Size = new System.Drawing.Size(300, 110);
+            this.WidthGraph.TabIndex = 1;
+            this.WidthGraph.Paint += new System.Windows.Forms.PaintEventHandler(this.WidthGraph_Paint);
+            // 
+            // label21
+            // 
+            this.label21.AutoSize = true;
+            this.label21.Location = new System.Drawing.Point(10, 152);
+            this.label21.Name = "label21";
+            this.label21.Size = new System.Drawing.Size(38, 13);
+            this.label21.TabIndex = 2;
+            this.label21.Text = "Height";
+            // 
+            // HeightGraph
+            // 
+            this.HeightGraph.Location = new System.Drawing.Point(10, 166);
+            this.HeightGraph.Name = "HeightGraph";
+            this.HeightGraph.Size = new System.Drawing.Size(300, 110);
+            this.HeightGraph.TabIndex = 3;
+            this.HeightGraph.Paint += new System.Windows.Forms.PaintEventHandler(this.HeightGraph_Paint);
+            // 
             // Form1
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -790,6 +859,7 @@ namespace Dual_Input_Virtual_DRO
             this.Controls.Add(this.WidthGroup);
             this.Controls.Add(this.HeightGroup);
             this.Controls.Add(this.PartsGroup);
+            this.Controls.Add(this.GraphGroup);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
             this.Name = "Form1";
@@ -801,6 +871,8 @@ namespace Dual_Input_Virtual_DRO
             this.HeightGroup.PerformLayout();
             this.PartsGroup.ResumeLayout(false);
             this.PartsGroup.PerformLayout();
+            this.GraphGroup.ResumeLayout(false);
+            this.GraphGroup.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.PartPicture)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -964,6 +1036,8 @@ namespace Dual_Input_Virtual_DRO
 
             ShowPositions();
             ShowPart();
+            WidthGraph.Invalidate();
+            HeightGraph.Invalidate();
         }
 
         /// <summary>
@@ -1025,6 +1099,85 @@ namespace Dual_Input_Virtual_DRO
         private void PartList_SelectedIndexChanged(object sender, EventArgs e)
         {
             ShowPart();
+
+            DataRow Row;
+            PartDatabase.GetRowData(PartList.SelectedIndex, out Row);
+            if (Row != null)
+            {
+                SetGraphRanges(WidthRanges, Row, "NominalX", "LowerLimitX", "UpperLimitX");
+                SetGraphRanges(HeightRanges, Row, "NominalY", "LowerLimitY", "UpperLimitY");
+            }
+            Array.Clear(WidthCounts, 0, WidthCounts.Length);
+            Array.Clear(HeightCounts, 0, HeightCounts.Length);
+            WidthGraph.Invalidate();
+            HeightGraph.Invalidate();
+        }
+
+        /// <summary>
+        /// Bands of deviation from nominal: below the lower limit, the lower half of the
+        /// tolerance, the middle, the upper half, and above the upper limit.
+        /// </summary>
+        private static void SetGraphRanges(GraphRange[] Ranges, DataRow Row, string Nominal, string LowerLimit, string UpperLimit)
+        {
+            double Lo = Convert.ToDouble(Row[LowerLimit]) - Convert.ToDouble(Row[Nominal]);
+            double Hi = Convert.ToDouble(Row[UpperLimit]) - Convert.ToDouble(Row[Nominal]);
+
+            // The types are GraphRange's: 0 lower limit, 3 lower range, 1 zero, 4 upper range, 2 upper limit.
+            Ranges[0].SetRange(Lo, double.MinValue, 0);
+            Ranges[1].SetRange(Lo / 2, Lo, 3);
+            Ranges[2].SetRange(Hi / 2, Lo / 2, 1);
+            Ranges[3].SetRange(Hi, Hi / 2, 4);
+            Ranges[4].SetRange(double.MaxValue, Hi, 2);
+        }
+
+        private static void CountDeviation(GraphRange[] Ranges, int[] Counts, double Deviation)
+        {
+            for (int i = 0; i < Ranges.Length; i++)
+            {
+                if (Ranges[i].IsWithinRange(Deviation))
+                {
+                    Counts[i]++;
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A bar for each band with its count above and its label under it; blank when no part is
+        /// selected.
+        /// </summary>
+        private void DrawGraph(Graphics G, Control Graph, GraphRange[] Ranges, int[] Counts)
+        {
+            if (PartList.SelectedIndex < 0)
+            {
+                return;
+            }
+
+            StringFormat Centred = new StringFormat();
+            Centred.Alignment = StringAlignment.Center;
+            float BandWidth = Graph.ClientSize.Width / (float)Ranges.Length;
+            float Top = Font.Height;
+            float Bottom = Graph.ClientSize.Height - 2 * Font.Height;
+            int Most = Math.Max(1, Counts.Max());
+
+            for (int i = 0; i < Ranges.Length; i++)
+            {
+                float BarHeight = (Bottom - Top) * Counts[i] / Most;
+                Brush BarBrush = (i == 2) ? Brushes.Green : ((i == 0) || (i == 4)) ? Brushes.Red : Brushes.Goldenrod;
+                G.FillRectangle(BarBrush, i * BandWidth + 4, Bottom - BarHeight, BandWidth - 8, BarHeight);
+                G.DrawString(Counts[i].ToString(), Font, Brushes.Black, new RectangleF(i * BandWidth, Bottom - BarHeight - Font.Height, BandWidth, Font.Height), Centred);
+                G.DrawString(Ranges[i].GetPointLabel(Units), Font, Brushes.Black, new RectangleF(i * BandWidth, Bottom, BandWidth, 2 * Font.Height), Centred);
+            }
+        }
+
+        private void WidthGraph_Paint(object sender, PaintEventArgs e)
+        {
+            DrawGraph(e.Graphics, WidthGraph, WidthRanges, WidthCounts);
+        }
+
+        private void HeightGraph_Paint(object sender, PaintEventArgs e)
+        {
+            DrawGraph(e.Graphics, HeightGraph, HeightRanges, HeightCounts);
         }
 
         private void NewPartBut_Click(object sender, EventArgs e)
@@ -1119,6 +1272,17 @@ namespace Dual_Input_Virtual_DRO
                                HeightAxis.GetPositionString(Units, Precision), LimitStatus(HeightAxis, Row, "LowerLimitY", "UpperLimitY"),
                                (Row == null) ? "" : Row["PartID"].ToString(),
                                System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString(), Units, NumAxes);
+
+            if (Row != null)
+            {
+                CountDeviation(WidthRanges, WidthCounts, WidthAxis.GetNativePosition() - Convert.ToDouble(Row["NominalX"]));
+                if (NumAxes == 2)
+                {
+                    CountDeviation(HeightRanges, HeightCounts, HeightAxis.GetNativePosition() - Convert.ToDouble(Row["NominalY"]));
+                }
+                WidthGraph.Invalidate();
+                HeightGraph.Invalidate();
+            }
         }
 
         private void PrinterSetupBut_Click(object sender, EventArgs e)
