@@ -40,10 +40,7 @@ namespace DualInputVirtualDRO.Tests
             using (DevicePort HeightDevice = new DevicePort(false))
             using (Form1 Form = StartWithParts())
             {
-                Type(Form, "WidthPortBox", WidthDevice.Port);
-                Click(Form, "WidthConnectBut");
-                Type(Form, "HeightPortBox", HeightDevice.Port);
-                Click(Form, "HeightConnectBut");
+                Connect(Form, WidthDevice, HeightDevice);
 
                 WidthDevice.Send("49.5 MM\n");
                 Assert.True(PumpUntil(() => Text(Form, "WidthReadout") == "49.50"));

@@ -91,10 +91,7 @@ namespace DualInputVirtualDRO.Tests
             using (DevicePort HeightDevice = new DevicePort(false))
             using (Form1 Form = Start())
             {
-                Type(Form, "WidthPortBox", WidthDevice.Port);
-                Click(Form, "WidthConnectBut");
-                Type(Form, "HeightPortBox", HeightDevice.Port);
-                Click(Form, "HeightConnectBut");
+                Connect(Form, WidthDevice, HeightDevice);
                 SavePart(Form, "W1", "Widget", "2", "1", "2.01", "1.01", "1.99", "0.99", "", "");
 
                 WidthDevice.Send("2.01 IN\n");

@@ -28,23 +28,22 @@ namespace DualInputVirtualDRO.Tests
         Form1 StartConnected()
         {
             Form1 Form = Start();
-            Type(Form, "WidthPortBox", WidthDevice.Port);
-            Click(Form, "WidthConnectBut");
-            Type(Form, "HeightPortBox", HeightDevice.Port);
-            Click(Form, "HeightConnectBut");
+            Connect(Form, WidthDevice, HeightDevice);
             return Form;
         }
 
         [Fact]
-        public void StartCreatesWidthThenHeightAxisWithSeededSettings()
+        public void StartCreatesWidthThenHeightAxisThePrinterAndSeededSettings()
         {
+            Registry.CurrentUser.CreateSubKey(Form1.BaseKey + "\\Axis 0").SetValue("Scaling Factor", "3");
             using (Form1 Form = Start())
             {
                 RegistryKey Key = Registry.CurrentUser.OpenSubKey(Form1.BaseKey);
                 Assert.Equal("Inches", Key.GetValue("Units"));
                 Assert.Equal(4, Key.GetValue("Precision"));
-                Assert.NotNull(Key.OpenSubKey("Axis 0"));
-                Assert.NotNull(Key.OpenSubKey("Axis 1"));
+                Assert.Equal("3.00000", Text(Form, "WidthScaleFactorField"));
+                Assert.Equal("1.00000", Text(Form, "HeightScaleFactorField"));
+                Assert.NotNull(Key.OpenSubKey("Bar Code Printer"));
                 Assert.Equal("", Text(Form, "WidthReadout"));
                 Assert.Equal("0.0000 IN", Text(Form, "WidthDatumLabel"));
             }

@@ -87,7 +87,18 @@ namespace DualInputVirtualDRO.Tests
             Click(Form, "SavePartBut");
         }
 
-        public static string Text(Form Form, string Name)
+        /// <summary>
+        /// Types each device's port into its axis's port box and presses Connect.
+        /// </summary>
+        public static void Connect(Form1 Form, DevicePort WidthDevice, DevicePort HeightDevice)
+        {
+            Type(Form, "WidthPortBox", WidthDevice.Port);
+            Click(Form, "WidthConnectBut");
+            Type(Form, "HeightPortBox", HeightDevice.Port);
+            Click(Form, "HeightConnectBut");
+        }
+
+                public static string Text(Form Form, string Name)
         {
             return Find<Control>(Form, Name).Text;
         }
@@ -147,6 +158,10 @@ namespace DualInputVirtualDRO.Tests
         {
             Socat.Kill();
             Socat.WaitForExit();
+            foreach (string End in new[] { Port, Port + "-dev", Port + ".txt" })
+            {
+                File.Delete(End);
+            }
         }
     }
 }
