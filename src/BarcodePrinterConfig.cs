@@ -484,8 +484,8 @@ namespace Dual_Input_Virtual_DRO
 
         /// <summary>
         /// Copies the form into the printer and returns false if anything failed. The checkboxes
-        /// are always written first. A non-integer field stops parsing there, so fields before it
-        /// keep their new values and later ones keep their old ones.
+        /// are always written first. A non-integer or out-of-range field stops parsing there, so
+        /// fields before it keep their new values and later ones keep their old ones.
         /// </summary>
         private bool UpdatePrinterData( ref BarCodePrinter Printer )
         {
@@ -509,7 +509,7 @@ namespace Dual_Input_Virtual_DRO
                 Printer.BarCodeYPos = Convert.ToInt32( this.BarcodeYPosField.Text );
                 Printer.BarCodeHeight = Convert.ToInt32( this.BarcodeHeightField.Text );
             }
-            catch ( FormatException fe )
+            catch ( Exception fe ) when ( fe is FormatException || fe is OverflowException )
             {
                 FormDataValid = false;
                 MessageBox.Show( String.Format( "Position data must be in numeric integer format.\n{0}", fe.Message ), "Invalid Data", MessageBoxButtons.OK, MessageBoxIcon.Error );

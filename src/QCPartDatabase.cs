@@ -78,12 +78,12 @@ namespace Dual_Input_Virtual_DRO
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(String.Format("Unable to update part database:\n{0}",ex.Message), "Database Error",
-                                                                MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    DialogResult Answer = MessageBox.Show(String.Format("Unable to update part database:\n{0}",ex.Message), "Database Error",
+                                                                MessageBoxButtons.RetryCancel, MessageBoxIcon.Error);
                     MyConn.Close();
-                    // This retries with no limit. If the fill keeps failing, every failure shows a
-                    // message box and recurses again.
-                    LoadPartDatabase(DatabaseDir);
+                    // Retry loads again; Cancel stops retrying and leaves the table as it was.
+                    if (Answer == DialogResult.Retry)
+                        LoadPartDatabase(DatabaseDir);
                 }
             }
             else

@@ -290,7 +290,7 @@ namespace Dual_Input_Virtual_DRO
                     Int32 EncoderDirRegVal = Convert.ToInt32(Str);
 
                     // The value is clamped to 0 or 1, so "5" saves as 1 and "-3" as 0. Non-numeric
-                    // text leaves the setting unchanged.
+                    // or out-of-range text leaves the setting unchanged.
                     if (EncoderDirRegVal > 1)
                         EncoderDirRegVal = 1;
                     else if (EncoderDirRegVal < 0)
@@ -299,7 +299,7 @@ namespace Dual_Input_Virtual_DRO
                     regKey.SetValue(EncoderDirRegistryName, EncoderDirRegVal);
                     EncoderDirection = EncoderDirRegVal;
                 }
-                catch(FormatException ex)
+                catch(Exception ex) when (ex is FormatException || ex is OverflowException)
                 {
                     MessageBox.Show(ex.Message, "Data Conversion Failure");
                 }

@@ -76,6 +76,31 @@ namespace DualInputVirtualDRO.Tests
         }
 
         [Fact]
+        public void CancelStopsRetryingAPartsTableThatCannotBeRead()
+        {
+            Stored("ALTER TABLE Parts RENAME TO Kept");
+            var Shown = new System.Collections.Generic.HashSet<Form>();
+            using (Timer User = new Timer { Interval = 100 })
+            {
+                // Answers each error box with Cancel where it has one. Without Cancel the load would
+                // go on for ever, so the table comes back at the second box.
+                User.Tick += (Sender, Args) =>
+                {
+                    Form Box = Application.OpenForms.Cast<Form>().FirstOrDefault(Open => Open.Text == "Database Error");
+                    if ((Box == null) || !Shown.Add(Box))
+                        return;
+                    if (Shown.Count == 2)
+                        Stored("ALTER TABLE Kept RENAME TO Parts");
+                    Button[] Buttons = Box.Controls.OfType<Button>().ToArray();
+                    (Buttons.FirstOrDefault(Answer => Answer.Text == "Cancel") ?? Buttons[0]).PerformClick();
+                };
+                User.Start();
+                new QCPartDatabase("");
+            }
+            Assert.Single(Shown);
+        }
+
+        [Fact]
         public void DuplicatePartIdIsAnExactMatchOnAnyRow()
         {
             QCPartDatabase Parts = new QCPartDatabase("");
