@@ -396,7 +396,7 @@ namespace Dual_Input_Virtual_DRO
             this.TestPrintBut.TabIndex = 30;
             this.TestPrintBut.Text = "Test Print";
             this.TestPrintBut.UseVisualStyleBackColor = true;
-            this.TestPrintBut.Click += new System.EventHandler(this.button2_Click);
+            this.TestPrintBut.Click += new System.EventHandler(this.TestPrintBut_Click);
             // 
             // BarcodePrinterConfig
             // 
@@ -557,7 +557,7 @@ namespace Dual_Input_Virtual_DRO
             }
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void TestPrintBut_Click(object sender, EventArgs e)
         {
             if ( UpdatePrinterData( ref this.PrinterPtr ) )
             {
