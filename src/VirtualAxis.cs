@@ -87,7 +87,7 @@ namespace Dual_Input_Virtual_DRO
             //If it's empty, initialize it
             if (RetreivedData == null)
             {
-                regKey.SetValue(OffsetRegistryName,(double) (Offset = 0));
+                regKey.SetValue(OffsetRegistryName, Offset = 0);
             }
             else    //otherwise, convert it from the registy's string and
             {       //assign it to a member variable
@@ -99,7 +99,7 @@ namespace Dual_Input_Virtual_DRO
 
             //If it's empty, initialize it
             if (RetreivedData == null)
-                regKey.SetValue(DatumPresetRegistryName, (double)(DatumPreset = 0));
+                regKey.SetValue(DatumPresetRegistryName, DatumPreset = 0);
             else //otherwise, convert it from the registy's string and
                 //assign it to a member variable
                 DatumPreset = Convert.ToDouble(RetreivedData);
@@ -109,7 +109,7 @@ namespace Dual_Input_Virtual_DRO
 
             //If it's empty, initialize it
             if (RetreivedData == null)
-                regKey.SetValue(ScalingFactorRegistryName, (double)(ScalingFactor = 1));
+                regKey.SetValue(ScalingFactorRegistryName, ScalingFactor = 1);
             else //otherwise, convert it from the registy's string and
                 //assign it to a member variable
                 ScalingFactor = Convert.ToDouble(RetreivedData);
@@ -120,7 +120,7 @@ namespace Dual_Input_Virtual_DRO
 
             //If it's empty, initialize it
             if (RetData == null)
-                regKey.SetValue(EncoderDirRegistryName, (int)(EncoderDirection = 0));
+                regKey.SetValue(EncoderDirRegistryName, EncoderDirection = 0);
             else //otherwise read the stored value and
                 //assign it to a member variable
                 EncoderDirection = (int)regKey.GetValue(EncoderDirRegistryName);
@@ -200,21 +200,21 @@ namespace Dual_Input_Virtual_DRO
                 {
                     // Inches use 4, 3 or 2 decimals, and any other precision falls back to one.
                     if (Precision == 4)
-                        Results = String.Format("{0:F4}", ((double)Position / 25.4));
+                        Results = String.Format("{0:F4}", Position / 25.4);
                     else if (Precision == 3)
-                        Results = String.Format("{0:F3}", ((double)Position / 25.4));
+                        Results = String.Format("{0:F3}", Position / 25.4);
                     else if (Precision == 2)
-                        Results = String.Format("{0:F2}", ((double)Position / 25.4));
+                        Results = String.Format("{0:F2}", Position / 25.4);
                     else
-                        Results = String.Format("{0:F1}", ((double)Position / 25.4));
+                        Results = String.Format("{0:F1}", Position / 25.4);
                 }
                 else if ("MM" == Units)
                 {
                     // Millimetres show at most two decimals, so precision 3 or 4 still gives two.
                     if (Precision >= 2)
-                        Results = String.Format("{0:F2}", ((double)Position));
+                        Results = String.Format("{0:F2}", Position);
                     else
-                        Results = String.Format("{0:F1}", ((double)Position));
+                        Results = String.Format("{0:F1}", Position);
                 }
                 else
                     return "Invalid Units";
@@ -232,20 +232,20 @@ namespace Dual_Input_Virtual_DRO
             if("Inches" == Units)
             {
                 if (Precision == 4)
-                    Results = String.Format("{0:F4} IN", ((double)DatumPreset / 25.4));
+                    Results = String.Format("{0:F4} IN", DatumPreset / 25.4);
                 else if (Precision == 3)
-                    Results = String.Format("{0:F3} IN", ((double)DatumPreset / 25.4));
+                    Results = String.Format("{0:F3} IN", DatumPreset / 25.4);
                 else if (Precision == 2)
-                    Results = String.Format("{0:F2} IN", ((double)DatumPreset / 25.4));
+                    Results = String.Format("{0:F2} IN", DatumPreset / 25.4);
                 else
-                    Results = String.Format("{0:F1} IN", ((double)DatumPreset / 25.4));
+                    Results = String.Format("{0:F1} IN", DatumPreset / 25.4);
             }
             else
             {
                 if (Precision >= 2)
-                    Results = String.Format("{0:F2} MM", ((double)DatumPreset));
+                    Results = String.Format("{0:F2} MM", DatumPreset);
                 else
-                    Results = String.Format("{0:F1} MM", ((double)DatumPreset));
+                    Results = String.Format("{0:F1} MM", DatumPreset);
             }
             
             return Results;
