@@ -515,8 +515,7 @@ namespace Dual_Input_Virtual_DRO
 
         public void GetValidCommPorts(out string[] AvailablePortNames)
         {
-             string[] PortNames = SerialPort.GetPortNames();
-             AvailablePortNames = PortNames;
+             AvailablePortNames = SerialPort.GetPortNames();
         }
 
         /// <summary>
@@ -574,8 +573,7 @@ namespace Dual_Input_Virtual_DRO
         private string FormatTextField(Int32 XPos, Int32 YPos, Int32 Font,string Reversed, string Caption, string Data)
         {
             //  "AXPos,YPos,Rotation,Font,(1=normal)(2=rotate90)HorizMultiplier,VertMultiplier,Reversed,"Caption + Data"
-            string Str = string.Format("A{0},{1},0,{2},1,1,{3},\"{4}{5}\"", XPos, YPos, Font, Reversed, Caption, Data);
-            return Str;
+            return string.Format("A{0},{1},0,{2},1,1,{3},\"{4}{5}\"", XPos, YPos, Font, Reversed, Caption, Data);
         }
 
         /// <summary>
@@ -585,9 +583,8 @@ namespace Dual_Input_Virtual_DRO
         {
 //"BXPos,YPos,Rotation,Bar.Code Type,Narrow Width,Wide Width,Height,Human Readable (N – Not readable, B – Readable), “Data” "
             
-         string Str = string.Format("B{0},{1},0,{2},{3},{4},{5},{6},\"{7}\"", XPos, YPos, BarcodeType, BarcodeNarrowWidth,
+         return string.Format("B{0},{1},0,{2},{3},{4},{5},{6},\"{7}\"", XPos, YPos, BarcodeType, BarcodeNarrowWidth,
                                                                                     BarcodeWideWidth, BarcodeHeight,Readable, Data);
-            return Str;
         }
 
         private void TransmitMessage(string Msg)
@@ -635,12 +632,9 @@ namespace Dual_Input_Virtual_DRO
                 if (Units == "Inches") Units = "In";
 
 
-                string temp;
-
-                temp = FormatTextField(XDimXPos, XDimYPos, 4, "N" ,
+                TransmitMessage(FormatTextField(XDimXPos, XDimYPos, 4, "N" ,
                                                             "Width: ", Width + " " + Units + " " + WW
-                                                               );
-                TransmitMessage(temp);
+                                                               ));
 
 
                 if (NumAxes == 2)
@@ -668,10 +662,9 @@ namespace Dual_Input_Virtual_DRO
 
                     // height
 
-                    temp = FormatTextField(YDimXPos, YDimYPos, 4, "N" ,
+                    TransmitMessage(FormatTextField(YDimXPos, YDimYPos, 4, "N" ,
                                                             "Height: ", Height + " " + Units + " " + WW
-                                                               );
-                    TransmitMessage(temp);
+                                                               ));
 
                 }
 

@@ -14,8 +14,7 @@ namespace Dual_Input_Virtual_DRO
             // Both calls must come before any form exists; the second throws otherwise.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Form1 pForm = new Form1();
-            Application.Run(pForm);
+            Application.Run(new Form1());
         }
     }
 }
