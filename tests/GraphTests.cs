@@ -8,7 +8,7 @@ using static DualInputVirtualDRO.Tests.TestProgram;
 namespace DualInputVirtualDRO.Tests
 {
     /// <summary>
-    /// Job 13: accepted measurements counted into the selected part's tolerance bands.
+    /// Accepted measurements counted into the selected part's tolerance bands.
     /// </summary>
     public class GraphTests
     {

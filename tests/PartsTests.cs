@@ -8,7 +8,7 @@ using static DualInputVirtualDRO.Tests.TestProgram;
 namespace DualInputVirtualDRO.Tests
 {
     /// <summary>
-    /// Jobs 6-9: the parts panel over QCPartDatabase and the database made from src/Parts.sql.
+    /// The parts panel over QCPartDatabase and the database made from src/Parts.sql.
     /// </summary>
     public class PartsTests
     {

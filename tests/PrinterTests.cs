@@ -7,7 +7,7 @@ using static DualInputVirtualDRO.Tests.TestProgram;
 namespace DualInputVirtualDRO.Tests
 {
     /// <summary>
-    /// Jobs 10-12: the printer setup dialog, its Test Print, and Accept on the main window.
+    /// The printer setup dialog, its Test Print, and Accept on the main window.
     /// </summary>
     public class PrinterTests : IDisposable
     {

@@ -7,7 +7,7 @@ using static DualInputVirtualDRO.Tests.TestProgram;
 namespace DualInputVirtualDRO.Tests
 {
     /// <summary>
-    /// Jobs 1-5: the main window's two axes, their inputs and settings.
+    /// The main window's two axes, their inputs and settings.
     /// </summary>
     public class ReadoutTests : IDisposable
     {
